@@ -60,6 +60,9 @@ namespace KNmRagasBD.Tests
             Assert.Equal(new object[] { new object[] { 1L, "uno" }, new object[] { 2L, "dos" } }, rows);
             Assert.Equal(2, recsOut);
             Assert.Equal("", parameters);
+            parameters = new object[] { 1 };
+            Assert.Equal(1, ((object[])server.AS_GetRecords("T", 1, out recsOut, 0, "", ref parameters, ref owner)).Length);
+            Assert.Equal("", parameters);
         }
 
         [Fact]
