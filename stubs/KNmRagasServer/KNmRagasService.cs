@@ -42,10 +42,12 @@ namespace KNmRagasServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
+            pDataOUT = new object[] { pDataIN[0] };
+            pStError = string.IsNullOrEmpty((string)pDataIN[0]) ? "Usuario no valido" : "";
+            if (pStError != "")
+                return 1;
             user = (string)pDataIN[0];
-            pDataOUT = new object[] { user };
-            pStError = string.IsNullOrEmpty(user) ? "Usuario no valido" : "";
-            return string.IsNullOrEmpty(user) ? 1 : 0;
+            return 0;
         }
 
         public void AsignaEmpresa(object[] pDataIN)

@@ -28,7 +28,7 @@ namespace KactusDiscovery
 
         public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
         {
-            return base.CreateSerializer(type, name, ns, new List<Type>(knownTypes ?? new Type[0]) { typeof(object[]) });
+            return base.CreateSerializer(type, name, ns, new List<Type>(knownTypes) { typeof(object[]) });
         }
 
         public static void Apply(ServiceEndpoint endpoint)
