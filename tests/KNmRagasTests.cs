@@ -10,7 +10,8 @@ namespace KNmRagasBD.Tests
     public class KNmRagasTests : IDisposable
     {
         private const string Address = "localhost:8611";
-        private ServiceHost host = KNmRagasServer.Program.Start("net.tcp://" + Address + "/KNmRagas");
+        private const string Url = "net.tcp://" + Address + "/KNmRagas";
+        private ServiceHost host = KNmRagasServer.Program.Start(Url);
         private readonly KNmRagas server = new KNmRagas();
         private object data;
         private string error;
@@ -142,7 +143,7 @@ namespace KNmRagasBD.Tests
         private void Restart()
         {
             host.Close();
-            host = KNmRagasServer.Program.Start("net.tcp://" + Address + "/KNmRagas");
+            host = KNmRagasServer.Program.Start(Url);
         }
 
         [Fact]
