@@ -13,7 +13,7 @@ namespace KNmRagasServer
         public static ServiceHost Start(string address)
         {
             var host = new ServiceHost(typeof(KNmRagasService));
-            ObjectArrayKnownType.Apply(host.AddServiceEndpoint(typeof(IKNmRagasWCF), new NetTcpBinding(SecurityMode.None), address));
+            ObjectArrayKnownType.Apply(host.AddServiceEndpoint(typeof(IKNmRagasWCF), new NetTcpBinding(SecurityMode.Transport), address));
             host.Open();
             return host;
         }
