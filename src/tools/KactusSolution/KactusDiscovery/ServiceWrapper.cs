@@ -6,14 +6,13 @@ using System.ServiceModel.Description;
 
 namespace KactusDiscovery
 {
-    // valueA is the application server's host with its port, valueB the service's name.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string address, string service)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + address + "/" + service);
             ObjectArrayKnownType.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
